@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps the base behaviour, so it always plays random moves.
+/// </summary>
+public class EasyAI : BaseAI {
+}

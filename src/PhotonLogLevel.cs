@@ -1,0 +1,9 @@
+/// <summary>
+/// Values rise from 0 to 2, from ErrorsOnly to Full.
+/// </summary>
+public enum PhotonLogLevel
+{
+    ErrorsOnly,
+    Informational,
+    Full,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Push3DAnimation : Stone3DAnimation
+{
+    /// <summary>
+    /// Adds nothing to the base behaviour; only the flip flag is passed through.
+    /// </summary>
+    public Push3DAnimation(Stone3D stone3D, bool isFlipped = false) : base(stone3D, isFlipped)
+    {
+    }
+}
