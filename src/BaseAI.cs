@@ -80,7 +80,7 @@ public class BaseAI : MonoBehaviour {
     // special stone.
     if ((opponentHand.StonesInHand.Count > 0) && rand.NextDouble() <= GetSpecialStoneChance()) {
       int stoneIndex = rand.Next(0, opponentHand.StonesInHand.Count);
-      opponentHand.StoneSelection = opponentHand.StonesInHand[stoneIndex].Value;  
+      result.stone = opponentHand.StonesInHand[stoneIndex].Value;  
     }
 
     // Only columns whose row 0 is empty are playable; if none are, picking a column throws.

@@ -73,6 +73,32 @@ public class RealtimeDao : IDao
             });
     }
 
+    public void GetGameRecord(StateMachine stateMachine, GameRecordDatabaseRef gameRecordDatabaseRef)
+    {
+        // Reference the game record's info in JSON.
+        string path = "gameRecords/" + gameRecordDatabaseRef.Date + "/" + gameRecordDatabaseRef.GameMode + "/" + gameRecordDatabaseRef.Key;
+        Log.Firebase("GetGameRecord (realtime) at: " + path, LogType.Normal);
+        GetDb().GetReference(path).GetValueAsync().ContinueWith(task =>
+        {
+            if (task.IsCanceled)
+            {
+                Log.Firebase("GetGameRecord (realtime) canceled by user.", LogType.Error);
+                stateMachine.QueueEvent("Fail");
+            }
+            else if (task.IsFaulted)
+            {
+                Log.Firebase("GetGameRecord (realtime) error: " + task.Exception, LogType.Error);
+                stateMachine.QueueEvent("Fail");
+            }
+            else if (task.IsCompleted)
+            {
+                Log.Firebase("GetGameRecord (realtime) completed.", LogType.Normal);
+                stateMachine.Args.Add("GameRecordJson", task.Result.GetRawJsonValue());
+                stateMachine.QueueEvent("Success");
+            }
+        });
+    }
+
     public void SaveLoadouts()
     {
         DatabaseReference db = GetDb().RootReference;
@@ -104,7 +130,7 @@ public class RestDao {
 
     public string GetRootUrl()
     {
-        return "https://sample-project.firebaseio.example/";
+        return Environment.GetEnvironmentVariable("JELLY_DATABASE_URL") ?? "https://sample-project.firebaseio.example/";
     }
 
     private string GetQuerySuffix(string idToken, string methodOverride = "")

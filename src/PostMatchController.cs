@@ -33,7 +33,7 @@ public class PostMatchController : PunBehaviour
     private void Start()
     {
         // A win shows the player's avatar, any other result the opponent's.
-        string avatar = (GameInfo.matchResult == MatchInfoProvider.MatchResultEnum.Win) ?
+        string avatar = (GameInfo.matchResult == GameOverResult.Win) ?
             GameInfo.matchInfoProvider.GetPlayerAvatar() : GameInfo.matchInfoProvider.GetOpponentAvatar();
         characterRenderer.material = characterLibrary.GetAvatarMaterial(avatar);
 	}

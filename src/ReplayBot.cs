@@ -47,7 +47,7 @@ public class ReplayBot : MonoBehaviour
         player2Hand = Hand.GetOpponentHand();
         player2Hand.SetReplayDrawHistory(GameInfo.ReplayGameRecord.player2.drawHistory);
 
-        slots = GameObject.FindGameObjectWithTag(Tags.SLOTS).GetComponent<Slots>();
+        slots = GameObject.FindGameObjectWithTag(S.Tag.Slots).GetComponent<Slots>();
         CreateMoveHistory();
     }
 

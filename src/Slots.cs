@@ -308,7 +308,7 @@ public class Slots : MonoBehaviour {
             return GameOverResult.Draw;
         } else {
             int winningState = GameInfo.isPlayerWhite ? 1 : 2;
-            return n == winningState ? GameOverResult.PlayerWon : GameOverResult.PlayerLost;
+            return n == winningState ? GameOverResult.Win : GameOverResult.Lose;
         }
     }
 }

@@ -19,13 +19,13 @@ public class Slots3D : MonoBehaviour
     private void Awake()
     {
         // Indexed as [column, row], the reverse of the row arrays.
-        slots = new Slot3D[Slots.COLUMNS, Slots.ROWS];
+        slots = new Slot3D[Slots.Columns, Slots.Rows];
 
         List<Slot3D[]> rows = new List<Slot3D[]>() { row1, row2, row3, row4, row5 };
 
-        for (int i=0; i<Slots.ROWS; i++)
+        for (int i=0; i<Slots.Rows; i++)
         {
-            for (int j=0; j<Slots.COLUMNS; j++)
+            for (int j=0; j<Slots.Columns; j++)
             {
                 Slot3D slot3d = rows[i][j];
                 // Inspector values of x and y are replaced here, so they always match the array

@@ -61,7 +61,7 @@ public class Stone
 
     public void OnPlay()
     {
-        if (stoneType != StoneType.WhiteSnail)
+        if (stoneType != StoneType.Draw)
             Hand.GetCurrentHand().Discard(stoneType);
     }
 

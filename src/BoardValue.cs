@@ -1,0 +1,7 @@
+/// <summary>
+/// The byte of a cell with no stone.
+/// </summary>
+public enum BoardValue
+{
+    Empty = 0,
+}
