@@ -1,6 +1,11 @@
-// Stand-in for Facebook.Unity (sign-in). TODO.
+// Stand-in for Facebook.Unity (sign-in): FB.Init calls back initialized, and a log-in logs in this
+// machine's user (Environment.UserName) with a token that Firebase.Auth's stand-in can check.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -14,7 +19,14 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; }
+        internal AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
+        {
+            TokenString = tokenString;
+            UserId = userId;
+            Permissions = permissions;
+        }
+
+        public static AccessToken CurrentAccessToken { get; internal set; }
         public IEnumerable<string> Permissions { get; }
         public string TokenString { get; }
         public string UserId { get; }
@@ -22,11 +34,80 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; }
-        public static bool IsLoggedIn { get; }
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null) => throw new NotImplementedException();
-        public static void ActivateApp() => throw new NotImplementedException();
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) => throw new NotImplementedException();
-        public static void LogOut() => throw new NotImplementedException();
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get; private set; }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+        {
+            IsInitialized = true;
+            onInitComplete?.Invoke();
+        }
+
+        public static void ActivateApp()
+        {
+            Debug.Log("Facebook: ActivateApp");
+        }
+
+        /// <summary>
+        /// Logs in this machine's user with the asked permissions, then calls back.
+        /// </summary>
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            string userId = Environment.UserName;
+            AccessToken.CurrentAccessToken = new AccessToken(FacebookTokens.Issue(userId), userId, (permissions ?? Enumerable.Empty<string>()).ToList());
+            IsLoggedIn = true;
+            Debug.Log("Facebook: logged in as " + userId);
+            callback?.Invoke(new LoginResult());
+        }
+
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+            IsLoggedIn = false;
+        }
+
+        sealed class LoginResult : ILoginResult
+        {
+        }
+    }
+
+    /// <summary>
+    /// The stand-in's access tokens: "EAA" + the user id (base64url) + "." + a nonce + "." + a
+    /// signature, so a token names its user across runs and one not issued here is refused.
+    /// </summary>
+    internal static class FacebookTokens
+    {
+        static readonly byte[] secret = Encoding.UTF8.GetBytes("Jelly's Facebook stand-in");
+
+        internal static string Issue(string userId)
+        {
+            string body = Base64Url(Encoding.UTF8.GetBytes(userId)) + "." + Base64Url(RandomNumberGenerator.GetBytes(12));
+            return "EAA" + body + "." + Sign(body);
+        }
+
+        /// <summary>
+        /// The user id that a token names, or null if the token was not issued here.
+        /// </summary>
+        internal static string UserOf(string token)
+        {
+            if (token == null || !token.StartsWith("EAA")) return null;
+            int signature = token.LastIndexOf('.');
+            if (signature < 0) return null;
+            string body = token.Substring(3, signature - 3);
+            if (token.Substring(signature + 1) != Sign(body) || body.IndexOf('.') < 0) return null;
+            try
+            {
+                string user = body.Substring(0, body.IndexOf('.')).Replace('-', '+').Replace('_', '/');
+                return Encoding.UTF8.GetString(Convert.FromBase64String(user.PadRight((user.Length + 3) / 4 * 4, '=')));
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
+        }
+
+        static string Sign(string body) => Base64Url(HMACSHA256.HashData(secret, Encoding.UTF8.GetBytes(body)).Take(16).ToArray());
+
+        static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
     }
 }

@@ -1,9 +1,7 @@
-// Stand-in for Photon PUN classic. TODO: the relay.
+// Stand-in for Photon PUN classic's types that Jelly's scripts use: Photon.MonoBehaviour and
+// Photon.PunBehaviour (the callbacks), PhotonView (RPCs by view id), PhotonPlayer, RoomOptions and the
+// small enums and attributes. The network itself is in PhotonNetwork.cs and PhotonPeer.cs.
 using System;
-
-namespace ExitGames.Client.Photon
-{
-}
 
 namespace Photon
 {
@@ -12,6 +10,9 @@ namespace Photon
         public PhotonView photonView => GetComponent<PhotonView>();
     }
 
+    /// <summary>
+    /// PhotonNetwork calls these on the main thread, in each PunBehaviour of the current scene.
+    /// </summary>
     public class PunBehaviour : MonoBehaviour
     {
         public virtual void OnConnectedToMaster() { }
@@ -26,7 +27,14 @@ namespace Photon
 
 public enum DisconnectCause
 {
+    /// <summary>The relay refused the connection or could not be reached.</summary>
     ExceptionOnConnect,
+    /// <summary>The relay did not answer in time.</summary>
+    DisconnectByClientTimeout,
+    /// <summary>The relay closed the connection.</summary>
+    DisconnectByServerLogic,
+    /// <summary>The connection broke.</summary>
+    Exception,
 }
 
 public enum PhotonTargets
@@ -51,11 +59,19 @@ public sealed class PunRPC : Attribute
 
 public class PhotonPlayer
 {
+    internal PhotonPlayer(string nickName)
+    {
+        NickName = nickName;
+    }
+
     public string NickName { get; set; }
 }
 
 public class RoomOptions
 {
+    /// <summary>
+    /// A room with this many players is full; 0 means no limit.
+    /// </summary>
     public byte MaxPlayers { get; set; }
 }
 
@@ -63,25 +79,15 @@ public class TypedLobby
 {
 }
 
+/// <summary>
+/// The scene gives each view a viewID; an RPC reaches the view with the same id in the receiver's scene.
+/// </summary>
 public class PhotonView : UnityEngine.MonoBehaviour
 {
     public int viewID;
 
-    public void RPC(string methodName, PhotonTargets target, params object[] parameters) => throw new NotImplementedException();
-}
-
-public static class PhotonNetwork
-{
-    public static bool autoJoinLobby { get; set; }
-    public static bool automaticallySyncScene { get; set; }
-    public static bool connected { get; }
-    public static bool isMasterClient { get; }
-    public static PhotonLogLevel logLevel { get; set; }
-    public static string playerName { get; set; }
-
-    public static bool ConnectUsingSettings(string gameVersion) => throw new NotImplementedException();
-    public static bool JoinRandomRoom() => throw new NotImplementedException();
-    public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby) => throw new NotImplementedException();
-    public static void Disconnect() => throw new NotImplementedException();
-    public static void LoadLevel(string levelName) => throw new NotImplementedException();
+    public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+    {
+        PhotonNetwork.SendRpc(this, methodName, target, parameters);
+    }
 }
