@@ -21,8 +21,8 @@ public class CollectionMenuBackButton : SimpleButton
         {
             // Cleared before saving so an unchanged loadout is not saved again.
             GameInfo.playerUser.IsLoadoutDirty = false;
-            FirebaseSystem.SaveLoadout(stateMachine);
             StorageSystem.Save();
+            FirebaseSystem.SaveLoadout(stateMachine);
         }
     }
 }

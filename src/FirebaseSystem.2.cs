@@ -92,7 +92,7 @@ public class FirebaseSystem
             Log.Firebase(message, LogType.Error);
             if (stateMachine != null)
             {
-                stateMachine.Args.Add("Error", message);
+                stateMachine.Args.TryAdd("Error", message);
                 stateMachine.QueueEvent("Fail");
             }
         }

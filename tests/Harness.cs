@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Linq;
 using System.Runtime.Loader;
+using System.Text.RegularExpressions;
 
 namespace Tests
 {
@@ -29,6 +31,8 @@ namespace Tests
 
         public string Log => File.ReadAllText(Path.Combine(DataPath, "Player.log"));
 
+        public bool HasQuit => (bool)shell.GetType().GetProperty("HasQuit").GetValue(shell);
+
         public string Do(string command)
         {
             return (string)execute.Invoke(shell, new object[] { command });
@@ -42,6 +46,33 @@ namespace Tests
             string screen = Do("show");
             for (float waited = 0; !screen.Contains(text) && waited < seconds; waited += 0.5f) screen = Do("wait 0.5");
             return screen;
+        }
+
+        /// <summary>
+        /// Plays plain stones, each in the leftmost column with room, until the game is over.
+        /// </summary>
+        public string PlayToTheEnd()
+        {
+            string screen = Do("show");
+            for (int step = 0; step < 400 && !screen.Contains("GameOverText"); step++)
+            {
+                screen = Do("wait 0.5");
+                Match turn = Regex.Match(screen, "turn: (\\w+), you are (\\w+)");
+                if (turn.Groups[1].Value == turn.Groups[2].Value && screen.Contains("paperIcon"))
+                {
+                    string topRow = Board(screen)[0];
+                    screen = Do("drop " + Enumerable.Range(0, 6).First(x => topRow.Length <= 9 + 9 * x || topRow[9 + 9 * x] == '.'));
+                }
+            }
+            return screen;
+        }
+
+        /// <summary>
+        /// The board's five rows, top first, as the screen prints them.
+        /// </summary>
+        public static string[] Board(string screen)
+        {
+            return screen.Split('\n').SkipWhile(line => !line.StartsWith("board:")).Skip(1).Take(5).ToArray();
         }
 
         public static string NewFolder()

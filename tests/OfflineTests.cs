@@ -1,4 +1,4 @@
-using System.Linq;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -12,37 +12,106 @@ namespace Tests
     {
         static PlayerRun Home()
         {
+            System.Environment.SetEnvironmentVariable("JELLY_PHOTON_SERVER", "127.0.0.1:" + CloudFixture.FreePort());
             var run = new PlayerRun();
             Assert.Contains("OFFLINE MODE", run.WaitFor("practiceButton"));
             return run;
         }
 
-        [Fact]
-        public void PracticeGameAgainstTheEasyComputerPlaysToItsEnd()
+        /// <summary>
+        /// A practice game in its own scene, the player's turn come: against the easy computer.
+        /// </summary>
+        static PlayerRun Practice()
         {
             PlayerRun run = Home();
             run.Do("click practiceButton");
             run.Do("click editButton");
             Assert.Contains("computerTypeView: Easy", run.Do("click leftButton"));
             Assert.Contains("player2Name: EasyAI", run.Do("click confirmButton"));
-            string screen = run.Do("click startButton");
-            Assert.Contains("== Game ==", screen);
-            for (int turn = 0; turn < 200 && !screen.Contains("GameOverText"); turn++)
-            {
-                screen = run.Do("wait 0.5");
-                Match turnLine = Regex.Match(screen, "turn: (\\w+), you are (\\w+)");
-                if (turnLine.Groups[1].Value == turnLine.Groups[2].Value && screen.Contains("paperIcon"))
-                {
-                    string top = screen.Split('\n').First(line => line.StartsWith("board:")) ;
-                    string topRow = screen.Split('\n').SkipWhile(line => !line.StartsWith("board:")).Skip(1).First();
-                    int column = Enumerable.Range(0, 6).First(x => topRow.Length <= 9 + 9 * x || topRow[9 + 9 * x] == '.');
-                    screen = run.Do("drop " + column);
-                }
-            }
-            Assert.Matches("GameOverText: (VICTORY|DEFEAT|DRAW)", screen);
+            Assert.Contains("== Game ==", run.Do("click startButton"));
+            return run;
+        }
+
+        [Fact]
+        public void PracticeGameAgainstTheEasyComputerPlaysToItsEnd()
+        {
+            PlayerRun run = Practice();
+            Assert.Matches("GameOverText: (VICTORY|DEFEAT|DRAW)", run.PlayToTheEnd());
             Assert.Contains("== PostMatch ==", run.Do("click ReturnToStartButton"));
-            Assert.Contains("== MainMenu ==", run.Do("click nextSceneButton"));
+            run.Do("click nextSceneButton");
+            Assert.Contains("practiceButton", run.WaitFor("practiceButton", 5));
             Assert.DoesNotMatch("Exception[:\\s]", run.Log);
+        }
+
+        [Fact]
+        public void ConcedeIsALoss()
+        {
+            PlayerRun run = Practice();
+            run.Do("click gameOptionsButton");
+            Assert.Contains("characterRenderer: Avatar1", run.Do("click concedeButton"));
+            Assert.Contains("== MainMenu ==", run.Do("click nextSceneButton"));
+        }
+
+        [Fact]
+        public void CollectionSwapIsSavedOnBack()
+        {
+            PlayerRun run = Home();
+            Assert.Contains("slot4: PushLeft (spare)", run.Do("click collectionButton"));
+            string screen = run.Do("drag slot0 slot4");
+            Assert.Contains("slot0: PushLeft (loadout)", screen);
+            Assert.Contains("slot4: AxeLeft (spare)", screen);
+            Assert.Contains("loadoutSwipeView: Loadout 2", run.Do("click rightButton"));
+            Assert.Contains("slot0: PushLeft (loadout)", run.Do("click leftButton"));
+            run.Do("click editNameButton");
+            run.Do("click backButton");
+            Assert.Contains("\"stoneLoadout\":[5,2,3,4]", File.ReadAllText(Path.Combine(run.DataPath, "save.jly")));
+        }
+
+        [Fact]
+        public void MessengerShowsEachLogChannelAndItsChat()
+        {
+            PlayerRun run = Home();
+            string screen = run.Do("click messengerButton");
+            foreach (string channel in new[] { "Error", "Launcher", "Facebook", "Firebase", "Storage", "StateMachine", "GameDirector", "ComputerAI" }) Assert.Contains(channel + "#LOGD", screen);
+            int storage = Regex.Matches(screen.Substring(0, screen.IndexOf("Storage#LOGD")), "friendButton\\(Clone\\)").Count - 1;
+            Assert.Contains("Storage#LOGD:</color>\n    Ready.", run.Do("click friendButton(Clone)[" + storage + "]"));
+        }
+
+        [Fact]
+        public void ExitMenuQuits()
+        {
+            PlayerRun run = Home();
+            run.Do("click exitButton");
+            run.Do("click quitButton");
+            Assert.True(run.HasQuit);
+        }
+
+        [Fact]
+        public void PowerButtonAnswersOnlyOnThePlayersTurnAndItsStoneLeavesTheHand()
+        {
+            PlayerRun run = Practice();
+            string screen = MyTurn(run);
+            if (!screen.Contains("applyPowerButton0 (")) screen = MyTurn(run, run.Do("drop 0"));
+            string stone = Regex.Match(screen, "applyPowerButton0 \\((\\w+)\\)").Groups[1].Value;
+            run.Do("drop 1");
+            Assert.Contains("applyPowerButton0 (" + stone + ")", run.Do("click applyPowerButton0"));
+            screen = MyTurn(run);
+            screen = run.Do("click applyPowerButton0");
+            Assert.DoesNotContain("applyPowerButton0 (" + stone + ")", screen);
+            Assert.Contains("paperIcon: " + stone, screen);
+            int held = Regex.Matches(Hand(screen), stone).Count;
+            Assert.Equal(held - 1, Regex.Matches(Hand(run.Do("drop 2")), stone).Count);
+        }
+
+        static string MyTurn(PlayerRun run, string screen = "")
+        {
+            for (int i = 0; i < 100 && !(Regex.IsMatch(screen, "turn: (\\w+), you are \\1") && screen.Contains("paperIcon")); i++) screen = run.Do("wait 0.5");
+            return screen;
+        }
+
+        static string Hand(string screen)
+        {
+            return Regex.Match(screen, "hand: .*").Value;
         }
     }
 }

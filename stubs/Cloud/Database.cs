@@ -14,15 +14,13 @@ namespace Cloud
 {
     public sealed class Database : IDisposable
     {
-        const string KeyChars = "-0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
-
         readonly HttpListener listener = new HttpListener();
         readonly object treeLock = new object();
         readonly string file;
         readonly string basePath;
         JToken root;
         long lastPushTime;
-        readonly int[] lastPushRandom = new int[12];
+        int pushCount;
 
         Database(string url, string file)
         {
@@ -221,27 +219,15 @@ namespace Cloud
         }
 
         /// <summary>
-        /// A push key as Firebase makes them: 8 characters of time in milliseconds, then 12 random ones,
-        /// incremented within the same millisecond, so that keys sort in creation order.
+        /// A key that sorts in creation order: the time in milliseconds, a count within the same
+        /// millisecond, and random letters that keep keys apart.
         /// </summary>
         string NewKey()
         {
             long now = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), lastPushTime);
-            if (now == lastPushTime)
-            {
-                int i = 11;
-                for (; i >= 0 && lastPushRandom[i] == 63; i--) lastPushRandom[i] = 0;
-                if (i >= 0) lastPushRandom[i]++;
-            }
-            else
-            {
-                for (int i = 0; i < 12; i++) lastPushRandom[i] = RandomNumberGenerator.GetInt32(64);
-            }
+            pushCount = now == lastPushTime ? pushCount + 1 : 0;
             lastPushTime = now;
-            var key = new char[20];
-            for (int i = 7; i >= 0; i--, now /= 64) key[i] = KeyChars[(int)(now % 64)];
-            for (int i = 0; i < 12; i++) key[8 + i] = KeyChars[lastPushRandom[i]];
-            return new string(key);
+            return "-" + now.ToString("D13") + "-" + pushCount.ToString("D4") + "-" + RandomNumberGenerator.GetString("abcdefghijklmnopqrstuvwxyz", 4);
         }
 
         sealed class RequestError : Exception

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 
@@ -72,32 +71,25 @@ namespace Facebook.Unity
     }
 
     /// <summary>
-    /// The stand-in's access tokens: "EAA" + the user id (base64url) + "." + a nonce + "." + a
-    /// signature, so a token names its user across runs and one not issued here is refused.
+    /// The stand-in's access tokens name their user: "EAA" and the user id in base64url, so that a
+    /// token stored by the game still names its user at the next run.
     /// </summary>
     internal static class FacebookTokens
     {
-        static readonly byte[] secret = Encoding.UTF8.GetBytes("Jelly's Facebook stand-in");
-
         internal static string Issue(string userId)
         {
-            string body = Base64Url(Encoding.UTF8.GetBytes(userId)) + "." + Base64Url(RandomNumberGenerator.GetBytes(12));
-            return "EAA" + body + "." + Sign(body);
+            return "EAA" + Convert.ToBase64String(Encoding.UTF8.GetBytes(userId)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
 
         /// <summary>
-        /// The user id that a token names, or null if the token was not issued here.
+        /// The user id that a token names, or null if it is not one of these tokens.
         /// </summary>
         internal static string UserOf(string token)
         {
             if (token == null || !token.StartsWith("EAA")) return null;
-            int signature = token.LastIndexOf('.');
-            if (signature < 0) return null;
-            string body = token.Substring(3, signature - 3);
-            if (token.Substring(signature + 1) != Sign(body) || body.IndexOf('.') < 0) return null;
+            string user = token.Substring(3).Replace('-', '+').Replace('_', '/');
             try
             {
-                string user = body.Substring(0, body.IndexOf('.')).Replace('-', '+').Replace('_', '/');
                 return Encoding.UTF8.GetString(Convert.FromBase64String(user.PadRight((user.Length + 3) / 4 * 4, '=')));
             }
             catch (FormatException)
@@ -105,9 +97,5 @@ namespace Facebook.Unity
                 return null;
             }
         }
-
-        static string Sign(string body) => Base64Url(HMACSHA256.HashData(secret, Encoding.UTF8.GetBytes(body)).Take(16).ToArray());
-
-        static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
     }
 }

@@ -29,11 +29,10 @@ namespace Firebase.Database
 
     public class DatabaseReference
     {
-        const string KeyChars = "-0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         static readonly object pushLock = new object();
-        static readonly int[] lastPushRandom = new int[12];
         static long lastPushTime;
+        static int pushCount;
         readonly string[] keys;
 
         internal DatabaseReference(string[] keys)
@@ -52,31 +51,21 @@ namespace Firebase.Database
         }
 
         /// <summary>
-        /// A child with a new key made here, as Firebase makes them: 8 characters of time in
-        /// milliseconds, then 12 random ones, incremented within the same millisecond, so that keys
-        /// sort in creation order. Nothing is written.
+        /// A child with a new key made here: the time in milliseconds, a count within the same
+        /// millisecond, and random letters that keep keys apart, so that keys sort in creation order.
+        /// Nothing is written.
         /// </summary>
         public DatabaseReference Push()
         {
-            var key = new char[20];
+            string key;
             lock (pushLock)
             {
                 long now = Math.Max(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), lastPushTime);
-                if (now == lastPushTime)
-                {
-                    int i = 11;
-                    for (; i >= 0 && lastPushRandom[i] == 63; i--) lastPushRandom[i] = 0;
-                    if (i >= 0) lastPushRandom[i]++;
-                }
-                else
-                {
-                    for (int i = 0; i < 12; i++) lastPushRandom[i] = RandomNumberGenerator.GetInt32(64);
-                }
+                pushCount = now == lastPushTime ? pushCount + 1 : 0;
                 lastPushTime = now;
-                for (int i = 7; i >= 0; i--, now /= 64) key[i] = KeyChars[(int)(now % 64)];
-                for (int i = 0; i < 12; i++) key[8 + i] = KeyChars[lastPushRandom[i]];
+                key = "-" + now.ToString("D13") + "-" + pushCount.ToString("D4") + "-" + RandomNumberGenerator.GetString("abcdefghijklmnopqrstuvwxyz", 4);
             }
-            return new DatabaseReference(keys.Append(new string(key)).ToArray());
+            return new DatabaseReference(keys.Append(key).ToArray());
         }
 
         public Task<DataSnapshot> GetValueAsync()
