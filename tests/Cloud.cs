@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Net.Http;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Tests
@@ -44,7 +45,7 @@ namespace Tests
 
         public static void Put(string path, object value)
         {
-            var body = new StringContent(JToken.FromObject(value).ToString(), Encoding.UTF8, "application/json");
+            var body = new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");
             http.PutAsync(Environment.GetEnvironmentVariable("JELLY_DATABASE_URL") + path + ".json", body).Result.EnsureSuccessStatusCode();
         }
 
