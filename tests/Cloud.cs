@@ -4,6 +4,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Net.Http;
 using System.Text;
+using Xunit;
+using Firebase.Auth;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -56,6 +58,43 @@ namespace Tests
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", null);
             Environment.SetEnvironmentVariable("JELLY_PHOTON_SERVER", null);
+        }
+
+        public static string NewEmail() => "player-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+
+        public static string NewNickname() => "Nick" + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        /// <summary>
+        /// An account made earlier, through the sign-in service.
+        /// </summary>
+        public static string Account(string email, bool isVerified = true)
+        {
+            FirebaseUser user = FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync(email, "secret1").Result;
+            if (isVerified) user.SendEmailVerificationAsync().Wait();
+            return user.UserId;
+        }
+
+        /// <summary>
+        /// A player whose credentials were stored by an earlier sign-in (user.jly).
+        /// </summary>
+        public static PlayerRun Stored(string email)
+        {
+            string data = PlayerRun.NewFolder();
+            File.WriteAllText(Path.Combine(data, "user.jly"), new JObject { ["email"] = email, ["password"] = "secret1", ["facebookAccessToken"] = "", ["version"] = 3 }.ToString());
+            return new PlayerRun(data);
+        }
+
+        /// <summary>
+        /// A player with a record, signed in by itself at the start: home.
+        /// </summary>
+        public static PlayerRun Home(out string uid, string nickname = "Ann")
+        {
+            string email = NewEmail();
+            uid = Account(email);
+            CloudFixture.Put("users/" + uid, new { email, nickname, numberId = "0042" });
+            PlayerRun run = Stored(email);
+            Assert.Contains("nameText: " + nickname, run.WaitFor("practiceButton"));
+            return run;
         }
 
         public static int FreePort()

@@ -6,6 +6,8 @@ using Firebase.Auth;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
+using static Tests.CloudFixture;
+
 namespace Tests
 {
     /// <summary>
@@ -19,43 +21,6 @@ namespace Tests
         {
             this.cloud = cloud;
             Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", cloud.DatabaseUrl);
-        }
-
-        static string NewEmail() => "player-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-
-        static string NewNickname() => "Nick" + Guid.NewGuid().ToString("N").Substring(0, 6);
-
-        /// <summary>
-        /// An account made earlier, through the sign-in service.
-        /// </summary>
-        static string Account(string email, bool isVerified = true)
-        {
-            FirebaseUser user = FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync(email, "secret1").Result;
-            if (isVerified) user.SendEmailVerificationAsync().Wait();
-            return user.UserId;
-        }
-
-        /// <summary>
-        /// A player whose credentials were stored by an earlier sign-in (user.jly).
-        /// </summary>
-        static PlayerRun Stored(string email)
-        {
-            string data = PlayerRun.NewFolder();
-            File.WriteAllText(Path.Combine(data, "user.jly"), new JObject { ["email"] = email, ["password"] = "secret1", ["facebookAccessToken"] = "", ["version"] = 3 }.ToString());
-            return new PlayerRun(data);
-        }
-
-        /// <summary>
-        /// A player with a record, signed in by itself at the start: home.
-        /// </summary>
-        static PlayerRun Home(out string uid, string nickname = "Ann")
-        {
-            string email = NewEmail();
-            uid = Account(email);
-            CloudFixture.Put("users/" + uid, new { email, nickname, numberId = "0042" });
-            PlayerRun run = Stored(email);
-            Assert.Contains("nameText: " + nickname, run.WaitFor("practiceButton"));
-            return run;
         }
 
         /// <summary>

@@ -45,20 +45,26 @@ namespace UnityEngine
 
     public static class Application
     {
+        static string dataPath;
+
         /// <summary>
-        /// JELLY_DATA_PATH, or a folder under the user's home.
+        /// JELLY_DATA_PATH, or a folder under the user's home; fixed for the run at its first use.
         /// </summary>
         public static string persistentDataPath
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("JELLY_DATA_PATH");
-                if (string.IsNullOrEmpty(path))
+                if (dataPath == null)
                 {
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".jelly");
+                    string path = Environment.GetEnvironmentVariable("JELLY_DATA_PATH");
+                    if (string.IsNullOrEmpty(path))
+                    {
+                        path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".jelly");
+                    }
+                    Directory.CreateDirectory(path);
+                    dataPath = path;
                 }
-                Directory.CreateDirectory(path);
-                return path;
+                return dataPath;
             }
         }
 
