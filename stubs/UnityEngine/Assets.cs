@@ -98,15 +98,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// There is no sound device here: Play only counts.
+    /// There is no sound device here: Play writes to the log.
     /// </summary>
     public class AudioSource : Behaviour
     {
-        public int playCount;
-
         public void Play()
         {
-            playCount++;
+            Debug.Log("AudioSource: " + gameObject.name + " plays");
         }
     }
 
