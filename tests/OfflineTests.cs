@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -101,6 +102,21 @@ namespace Tests
             Assert.Contains("paperIcon: " + stone, screen);
             int held = Regex.Matches(Hand(screen), stone).Count;
             Assert.Equal(held - 1, Regex.Matches(Hand(run.Do("drop 2")), stone).Count);
+        }
+
+        [Fact]
+        public void EasyComputerPlaysTheSpecialStonesItDraws()
+        {
+            PlayerRun run = Practice();
+            var held = new System.Collections.Generic.List<int>();
+            string screen = string.Empty;
+            for (int move = 0; move < 8 && !screen.Contains("GameOverText"); move++)
+            {
+                screen = MyTurn(run);
+                held.Add(int.Parse(Regex.Match(screen, "opponent: (\\d+) in hand").Groups[1].Value));
+                screen = run.Do("drop " + move % 3 * 2);
+            }
+            Assert.Contains(held.Zip(held.Skip(1)), pair => pair.Second < pair.First);
         }
 
         static string MyTurn(PlayerRun run, string screen = "")
