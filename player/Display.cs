@@ -19,12 +19,13 @@ namespace Player
             var shown = new List<(GameObject go, string text)>();
             foreach (GameObject go in Host.Objects)
             {
-                if (!go.activeInHierarchy || IsInside<SimpleButton>(go, false) || IsInside<SwipeView>(go, false) || IsInside<CollectionMenuStone>(go, true)) continue;
+                if (!go.activeInHierarchy || IsInside<SimpleButton>(go, false) || IsInside<CollectionMenuStone>(go, true)) continue;
                 if (go.GetComponent<SimpleButton>() is SimpleButton button && button.enabled)
                 {
                     buttons.Add((go.name, Label(go)));
                     continue;
                 }
+                if (IsInside<SwipeView>(go, false)) continue;
                 if (go.GetComponent<SwipeView>() is SwipeView swipe)
                 {
                     List<Transform> pages = go.transform.Cast<Transform>().First(t => t.gameObject.name == "content").Cast<Transform>().ToList();

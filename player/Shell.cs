@@ -1,5 +1,5 @@
 // The player's part of the host: registers the scenes, loads MainMenu, steps the frames and carries
-// out the commands that shared/DESIGN.md lists, printing the screen once the frame has settled.
+// out the commands that README.md lists, printing the screen once the frame has settled.
 using System;
 using System.Diagnostics;
 using System.Globalization;

@@ -437,8 +437,8 @@ public class FirebaseSystem
             // No free numberId was found for this nickname.
             var message = "Too many users using this nickname. Please pick a different one.";
             Log.Firebase(message, LogType.Normal);
-            // Adding "Error" on every abort would throw on the second add, and the task failure
-            // path adds "Error" again.
+            // The message goes into "Error" here; the task failure path keeps it, as it only adds
+            // "Error" when none is there.
             stateMachine.Args.Add("Error", message);
             return TransactionResult.Abort();
         }).ContinueWith(task =>
