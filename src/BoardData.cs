@@ -74,11 +74,16 @@ public class BoardData
     }
 
     /// <summary>
-    /// The hash depends on the array reference, not its contents.
+    /// The hash depends on the cells' contents, as Equals does.
     /// </summary>
     public override int GetHashCode()
     {
-        return 1291433875 + EqualityComparer<byte[,]>.Default.GetHashCode(Values);
+        int hash = 1291433875;
+        foreach (byte value in Values)
+        {
+            hash = hash * 31 + value;
+        }
+        return hash;
     }
 
     public static bool IsValid(int x, int y)

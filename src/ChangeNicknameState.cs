@@ -56,6 +56,7 @@ public class ChangeNicknameState : State
                 if (stateMachine.Args.ContainsKey("Error"))
                 {
                     menu.ShowStatus((string) stateMachine.Args["Error"]);
+                    stateMachine.Args.Remove("Error");
                 }
                 // Unlocks so the player can retry; the old tag is kept because only success
                 // deletes it.

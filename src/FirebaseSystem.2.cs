@@ -79,9 +79,8 @@ public class FirebaseSystem
             Log.Firebase(message, LogType.Error);
             if (stateMachine != null)
             {
-                // Args.Add throws if an "Error" key is already present, so a stale error has to be
-                // cleared before the next failing call.
-                stateMachine.Args.Add("Error", message);
+                // An "Error" already present is kept.
+                stateMachine.Args.TryAdd("Error", message);
                 stateMachine.QueueEvent("Fail");
             }
         }
@@ -437,9 +436,9 @@ public class FirebaseSystem
             // No free numberId was found for this nickname.
             var message = "Too many users using this nickname. Please pick a different one.";
             Log.Firebase(message, LogType.Normal);
-            // The message goes into "Error" here; the task failure path keeps it, as it only adds
-            // "Error" when none is there.
-            stateMachine.Args.Add("Error", message);
+            // The message goes into "Error" here, also when the body runs again; the task failure
+            // path keeps it, as it only adds "Error" when none is there.
+            stateMachine.Args["Error"] = message;
             return TransactionResult.Abort();
         }).ContinueWith(task =>
         {

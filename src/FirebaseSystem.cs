@@ -153,6 +153,8 @@ public class RestDao {
             if (task.IsCanceled)
             {
                 Log.Firebase("TokenAsync was canceled.", LogType.Error);
+                // The handler queued for this request must not run on a later token.
+                tokenHandlerQueue.Clear();
                 if (stateMachine != null)
                 {
                     // The state machine can be null here; a failure then only logs.
@@ -162,6 +164,7 @@ public class RestDao {
             else if (task.IsFaulted)
             {
                 Log.Firebase("TokenAsync encountered an error: " + task.Exception, LogType.Error);
+                tokenHandlerQueue.Clear();
                 if (stateMachine != null)
                 {
                     stateMachine.QueueEvent("Fail");
@@ -184,12 +187,14 @@ public class RestDao {
         {
             string url = GetRootUrl() + "users/" + FirebaseSystem.CurrentUser.UserId + GetQuerySuffix(idToken);
             Log.Firebase("GetJellyUser (REST)...", LogType.Normal);
-            // Only success is handled, so a failed request queues no event.
             RestClient.Get(url).Then(response => {
                 Log.Firebase("GetJellyUser (REST) status code: " + response.StatusCode, LogType.Normal);
                 Log.Firebase("GetJellyUser (REST) JSON: " + response.Text, LogType.Normal);
                 stateMachine.Args.Add("JellyUserJson", response.Text);
                 stateMachine.QueueEvent("Success");
+            }).Catch(error => {
+                Log.Firebase("GetJellyUser (REST) error: " + error.Message, LogType.Error);
+                stateMachine.QueueEvent("Fail");
             });
         });
     }
@@ -226,6 +231,9 @@ public class RestDao {
 
                 stateMachine.Args.Add("GameRecordJson", response.Text);
                 stateMachine.QueueEvent("Success");
+            }).Catch(error => {
+                Log.Firebase("GetGameRecord (REST) error: " + error.Message, LogType.Error);
+                stateMachine.QueueEvent("Fail");
             });
         });
     }

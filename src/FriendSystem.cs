@@ -45,8 +45,8 @@ public static class FriendSystem
         {
             Friends[tag].AddMessageFromSelf(message);
         }
-        // An error logged under the "Error#LOGD" tag itself is added twice to that chat.
-        if (logType == LogType.Error)
+        // An error logged under the "Error#LOGD" tag itself is already in that chat.
+        if (logType == LogType.Error && tag != "Error#LOGD")
         {
             Friends["Error#LOGD"].AddMessageFromSelf(message);
         }

@@ -6,13 +6,13 @@ public class ImageColoringByPlayer : MonoBehaviour
     public bool isPlayerColor;
 
     /// <summary>
-    /// Always uses the opponent's stone sprite regardless of isPlayerColor, then removes itself
-    /// since the sprite is set once.
+    /// Uses the player's stone sprite when isPlayerColor is set and the opponent's otherwise, then
+    /// removes itself since the sprite is set once.
     /// </summary>
     void Awake ()
     {
         StoneLibrary stoneLibrary = StoneLibrary.GetInstance();
-        Sprite sprite = GameInfo.isPlayerWhite ? stoneLibrary.blackStoneSprite : stoneLibrary.whiteStoneSprite;
+        Sprite sprite = GameInfo.isPlayerWhite == isPlayerColor ? stoneLibrary.whiteStoneSprite : stoneLibrary.blackStoneSprite;
         GetComponent<Image>().sprite = sprite;
         Destroy(this);
     }

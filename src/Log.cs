@@ -14,6 +14,7 @@ public static class Log
     private static bool isLoggingFacebook = true;
     private static bool isLoggingLauncher = true;
     private static bool isLoggingState = true;
+    private static bool isLoggingNet = true;
 
     public static void AI(string log, LogType logType = LogType.Normal) { Output("ComputerAI#LOGD", log, isLoggingAI, logType); }
 
@@ -33,7 +34,7 @@ public static class Log
 
     public static void SM(string log, LogType logType = LogType.Normal) { Output("StateMachine#LOGD", log, isLoggingState, logType); }
     
-    public static void Net(string log, LogType logType = LogType.Normal) { Output("Net#LOGD", log, isLoggingState, logType); }
+    public static void Net(string log, LogType logType = LogType.Normal) { Output("Net#LOGD", log, isLoggingNet, logType); }
 
     private static void Output(string tag, string message, bool isEnabled, LogType logType = LogType.Normal)
     {

@@ -212,7 +212,8 @@ public static class Minimax {
 
     List<GameMoveCandidate> gameMoveCandidates = GenerateGameMoveCandidates(gameMoveCandidate.gameSnapshot);
 
-    int minimaxScore = gameMoveCandidate.gameSnapshot.IsWhiteTurn() ? int.MinValue : int.MaxValue;
+    // A full board leaves no reply, so its own evaluation is the score.
+    int minimaxScore = gameMoveCandidates.Count == 0 ? evaluation : gameMoveCandidate.gameSnapshot.IsWhiteTurn() ? int.MinValue : int.MaxValue;
 
     GameMoveCandidate bestCandidate = null;
 

@@ -47,6 +47,8 @@ public class PhotonLauncher : Photon.PunBehaviour
     
     public void Disconnect()
     {
+        // A later connection, such as TestConnect's, joins no room unless Connect asks again.
+        isConnecting = false;
         if (PhotonNetwork.connected)
         {
             PhotonNetwork.Disconnect();

@@ -36,13 +36,13 @@ public class StorageSystem
         string queuedFBToken = queuedSaveInfo.facebookAccessToken;
         queuedSaveInfo.Clear();
 
-        if (queuedFBToken != string.Empty)
+        if (!string.IsNullOrEmpty(queuedFBToken))
         {
             SaveUserWithFacebook(queuedEmail, queuedFBToken);
             return;
         }
 
-        if (queuedEmail != string.Empty && queuedPassword != string.Empty)
+        if (!string.IsNullOrEmpty(queuedEmail) && !string.IsNullOrEmpty(queuedPassword))
         {
             SaveUserWithEmail(queuedEmail, queuedPassword);
             return;
@@ -149,6 +149,7 @@ public class StorageSystem
                 if (data != null && data.version == SaveVersion)
                 {
                     Log.Storage("Save data has good format.");
+                    GameInfo.playerUser.SetLoadout(data.stoneLoadout);
                 }
                 else
                 {

@@ -45,9 +45,9 @@ public class View : MonoBehaviour
         else if (currentAnimation == AnimationType.EaseOut)
         {
             // The step is proportional to the remaining gap, so movement slows as it nears the
-            // end.
+            // end; the last hundredth goes at a steady pace, so progress reaches 1.
             float diff = 1 - translationProgress;
-            translationProgress = Mathf.Min(translationProgress + diff * translationSpeed * Util.DeltaTimeCapped, 1);
+            translationProgress = Mathf.Min(translationProgress + Mathf.Max(diff, 0.01f) * translationSpeed * Util.DeltaTimeCapped, 1);
             delta = Vector3.Lerp(translationStart, translationEnd, translationProgress);
         }
         // A sideways arc that is zero at both ends and peaks at the midpoint, where sin(π/2) = 1.

@@ -11,10 +11,10 @@ namespace Tests
     /// </summary>
     public class OfflineTests
     {
-        static PlayerRun Home()
+        static PlayerRun Home(string dataPath = null)
         {
             System.Environment.SetEnvironmentVariable("JELLY_PHOTON_SERVER", "127.0.0.1:" + CloudFixture.FreePort());
-            var run = new PlayerRun();
+            var run = new PlayerRun(dataPath);
             Assert.Contains("OFFLINE MODE", run.WaitFor("practiceButton"));
             return run;
         }
@@ -66,6 +66,7 @@ namespace Tests
             run.Do("click editNameButton");
             run.Do("click backButton");
             Assert.Contains("\"stoneLoadout\":[5,2,3,4]", File.ReadAllText(Path.Combine(run.DataPath, "save.jly")));
+            Assert.Contains("slot0: PushLeft (loadout)", Home(run.DataPath).Do("click collectionButton"));
         }
 
         [Fact]

@@ -205,6 +205,10 @@ namespace Tests
             string screen = run.WaitFor("Too many users");
             Assert.Contains("statusText: Too many users using this nickname. Please pick a different one.", screen);
             Assert.Equal(taken.Count, ((JObject)CloudFixture.Get("jellyTags/" + nickname.ToLower())).Count);
+            // A later failure of another kind shows its own message.
+            Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", "http://127.0.0.1:" + CloudFixture.FreePort() + "/");
+            run.Do("click okButton");
+            Assert.Contains("statusText: CreateJellyTag task error", run.WaitFor("task error"));
         }
 
         [Fact]
@@ -214,7 +218,28 @@ namespace Tests
             Account(email);
             Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", "http://127.0.0.1:" + CloudFixture.FreePort() + "/");
             PlayerRun run = Stored(email);
-            Assert.Contains("createAccountButton", run.WaitFor("createAccountButton", 30));
+            // Game time runs at twice real time here, so each failed request comes back before the
+            // state's ten seconds of waiting for it are up.
+            string screen = run.Do("show");
+            for (int step = 0; step < 300 && !screen.Contains("createAccountButton"); step++)
+            {
+                System.Threading.Thread.Sleep(50);
+                screen = run.Do("wait 0.1");
+            }
+            Assert.Contains("createAccountButton", screen);
+            Assert.Contains("No more attempts left", run.Log);
+        }
+
+        [Fact]
+        public void AFailedRequestForARecordReturnsToTheWatchList()
+        {
+            PlayerRun run = Home(out string uid);
+            CloudFixture.Put("watchLists/" + uid + "/myGames/20260101/versusAI/-0000000000001-0000-aaaa", "White V.S. Black,20260101 - 120000");
+            run.Do("click watchButton");
+            run.WaitFor("watchListElement");
+            Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", "http://127.0.0.1:" + CloudFixture.FreePort() + "/");
+            run.Do("click watchListElement(Clone)");
+            Assert.Contains("backButton", run.WaitFor("backButton"));
         }
 
         [Fact]

@@ -91,6 +91,14 @@ namespace Tests
 
             Assert.Equal("...... ...... ...... 1....5 2....2", Picture(board));
         }
+
+        [Fact]
+        public void EqualBoardsFindEachOtherInAHashSet()
+        {
+            var boards = new HashSet<BoardData> { Board("...... ...... ...... ...... .12...") };
+
+            Assert.Contains(Board("...... ...... ...... ...... .12..."), boards);
+        }
     }
 
     public class BoardAnalyzerTests
@@ -144,6 +152,18 @@ namespace Tests
 
             Assert.Equal(expectedColumn, move.x);
             Assert.Equal(StoneType.Draw, move.stone);
+        }
+
+        [Fact]
+        public void FillingTheLastCellScoresTheFullBoardNotAWin()
+        {
+            var none = new List<StoneType>();
+            var snapshot = new GameSnapshot(BoardMutatorTests.Board(".12211 221122 112211 221122 112211"), false, true, none, none, none, none);
+
+            var move = Minimax.Run(snapshot, 2);
+
+            Assert.Equal(0, move.x);
+            Assert.InRange(move.cumulativeEvaluation, -Minimax.WinningValue + 1, Minimax.WinningValue - 1);
         }
     }
 

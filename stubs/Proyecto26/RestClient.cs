@@ -1,5 +1,5 @@
-// Stand-in for Proyecto26's RestClient and RSG's promises: requests over HttpClient whose Then
-// callbacks run on the main thread (UnityEngine.Host.Context), as the real one's coroutine does.
+// Stand-in for Proyecto26's RestClient and RSG's promises: requests over HttpClient whose Then and
+// Catch callbacks run on the main thread (UnityEngine.Host.Context), as the real one's coroutine does.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -11,6 +11,7 @@ namespace RSG
 {
     public interface IPromise
     {
+        IPromise Catch(Action<Exception> onRejected);
     }
 
     public interface IPromise<PromisedT>
@@ -19,8 +20,8 @@ namespace RSG
     }
 
     /// <summary>
-    /// A promise that is resolved or rejected once; Then's callback runs when it is resolved, and the
-    /// promise that Then gives settles after it.
+    /// A promise that is resolved or rejected once; Then's callback runs when it is resolved, Catch's
+    /// when it is rejected, and the promise that each gives settles after it.
     /// </summary>
     internal sealed class Promise<PromisedT> : IPromise<PromisedT>, IPromise
     {
@@ -29,19 +30,28 @@ namespace RSG
         PromisedT value;
         Exception error;
 
-        public IPromise Then(Action<PromisedT> onResolved)
+        public IPromise Then(Action<PromisedT> onResolved) => Next(() => onResolved(value), null);
+
+        public IPromise Catch(Action<Exception> onRejected) => Next(null, () => onRejected(error));
+
+        /// <summary>
+        /// Runs the callback for how this promise settles, if it is given; the promise returned
+        /// settles after it, or takes on the error that it throws or that no callback handles.
+        /// </summary>
+        Promise<object> Next(Action ifResolved, Action ifRejected)
         {
             var next = new Promise<object>();
             OnSettled(() =>
             {
-                if (error != null)
+                Action callback = error == null ? ifResolved : ifRejected;
+                if (callback == null)
                 {
-                    next.Reject(error);
+                    next.Settle(null, error);
                     return;
                 }
                 try
                 {
-                    onResolved(value);
+                    callback();
                     next.Resolve(null);
                 }
                 catch (Exception e)
