@@ -97,6 +97,16 @@ namespace Tests
             return run;
         }
 
+        /// <summary>
+        /// Lets the game run until the condition holds, for up to ten seconds of real time.
+        /// </summary>
+        public static void Eventually(PlayerRun run, Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 10) run.Do("wait 0.2");
+            Assert.True(condition());
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

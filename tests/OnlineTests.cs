@@ -23,16 +23,6 @@ namespace Tests
             Environment.SetEnvironmentVariable("JELLY_DATABASE_URL", cloud.DatabaseUrl);
         }
 
-        /// <summary>
-        /// Lets the game run until the condition holds, for up to ten seconds of real time.
-        /// </summary>
-        static void Eventually(PlayerRun run, Func<bool> condition)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed.TotalSeconds < 10) run.Do("wait 0.2");
-            Assert.True(condition());
-        }
-
         static string Nickname(PlayerRun run, string nickname)
         {
             run.Do("type nicknameInput " + nickname);
@@ -140,7 +130,7 @@ namespace Tests
             run.Do("click confirmButton");
             run.Do("click startButton");
             string[] board = PlayerRun.Board(run.PlayToTheEnd());
-            Eventually(run, () => CloudFixture.Get("watchLists/" + uid + "/myGames").Count() == 2);
+            Eventually(run, () => CloudFixture.Get("watchLists/" + uid + "/myGames").Count() == 2 && CloudFixture.Get("gameRecords").ToString().Contains(uid));
             JProperty date = ((JObject)CloudFixture.Get("gameRecords")).Properties().Single(p => p.Value["versusAI"].First.First["player1"]["nickname"].ToString() != "White");
             JToken record = date.Value["versusAI"].First.First;
             Assert.Contains(uid, new[] { (string)record["player1"]["userId"], (string)record["player2"]["userId"] });

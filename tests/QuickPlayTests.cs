@@ -75,7 +75,7 @@ namespace Tests
             Assert.Contains("GameOverText: VICTORY", whiteScreen);
             Assert.Contains("GameOverText: DEFEAT", blackScreen);
             Assert.Equal(PlayerRun.Board(whiteScreen), PlayerRun.Board(blackScreen));
-            Assert.Contains("\"quickPlay\"", Get("gameRecords").ToString());
+            Eventually(white, () => Get("gameRecords").ToString().Contains("\"quickPlay\""));
         }
 
         [Fact]
