@@ -32,7 +32,7 @@ public class ApplyPowerButton : SimpleButton
         raycastImage = GetComponent<Image>();
         stoneLibrary = StoneLibrary.GetInstance();
         events = Events.Instance;
-        events.OnPlayerStoneSelect += new Events.IntHandler(OnStoneSelect);
+        events.OnPlayerStoneSelect += OnStoneSelect;
         // Only grows to its active spot when the new turn is the local player's; on the opponent's
         // turn it stays as it was.
         events.OnTurnStart += (b) =>
@@ -142,7 +142,7 @@ public class ApplyPowerButton : SimpleButton
         if (GameInfo.GetGameType() == GameType.replay) return;
         isMinimized = false;
         TranslateTo(activeRectTransform.position, MaximizeAnimSpeed, 0, AnimationType.EaseOut);
-        rectTransform.localScale = 0.5f * Vector3.one;
+        rectTransform.localScale = MinimizeScale * Vector3.one;
         TargetLocalScale = Vector3.one;
         sparkleImage.gameObject.SetActive(true);
     }
@@ -152,7 +152,7 @@ public class ApplyPowerButton : SimpleButton
         isMinimized = true;
         TranslateTo(inactiveRectTransform.position, MaximizeAnimSpeed, 0, AnimationType.EaseOut);
         rectTransform.localScale = Vector3.one;
-        TargetLocalScale = 0.5f * Vector3.one;
+        TargetLocalScale = MinimizeScale * Vector3.one;
         sparkleImage.gameObject.SetActive(false);
     }
 

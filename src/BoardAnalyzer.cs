@@ -77,7 +77,7 @@ public static class BoardAnalyzer
             {
                 aVal = BoardData.CleanseByte(values[lastStone.x, lastStone.y]);
 
-                if (!(aVal == val))
+                if (aVal != val)
                 {
                     break;
                 }

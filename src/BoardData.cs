@@ -11,7 +11,7 @@ public class BoardData
         Values = values;
     }
 
-    public BoardData() : this(new byte[6, 5]) { }
+    public BoardData() : this(new byte[Board.BoardWidth, Board.BoardHeight]) { }
 
     /// <summary>
     /// Deep copy of the other board. Both must be 6×5.
@@ -88,7 +88,7 @@ public class BoardData
 
     public static bool IsValid(int x, int y)
     {
-        return x >= 0 && x < 6 && y >= 0 && y < 5;
+        return x >= 0 && x < Board.BoardWidth && y >= 0 && y < Board.BoardHeight;
     }
 
     /// <summary>

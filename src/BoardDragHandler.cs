@@ -33,9 +33,9 @@ public class BoardDragHandler : MonoBehaviour, IDragHandler, IPointerDownHandler
         boardWidth = corners[2].x;
         boardYMin = corners[0].y;
         boardYMax = corners[2].y;
-        // Six equal columns; for a board 600 wide a pointer at x 250 gives column 4 (250 / 100
-        // truncated to 2... index 2).
-        colWidth = boardWidth / 6f;
+        // Six equal columns; for a board 600 wide a pointer at x 250 gives column 2 (250 / 100,
+        // truncated).
+        colWidth = boardWidth / Board.BoardWidth;
     }
 
     public void OnDrag(PointerEventData eventData)

@@ -135,8 +135,8 @@ public class CollectionMenuStone : MonoBehaviour, IBeginDragHandler, IDragHandle
     public void Nudge(CollectionMenuStone nudger)
     {
         Vector3 nudgeDir = transform.position - nudger.transform.position;
-        // Push strength is SnapSpeed minus distance: 4 units away gives 6, 10 or more gives 0.
-        float nudgeAmt = Mathf.Clamp(SnapSpeed - nudgeDir.magnitude, 0, SnapSpeed);
+        // Push strength is NudgeThreshold minus distance: 4 units away gives 6, 10 or more gives 0.
+        float nudgeAmt = Mathf.Clamp(CollectionMenu.NudgeThreshold - nudgeDir.magnitude, 0, CollectionMenu.NudgeThreshold);
         // Two stones in the same spot push upward, since a zero vector has no direction.
         if (nudgeDir == Vector3.zero)
         {

@@ -160,7 +160,7 @@ public class GameDirector : Photon.PunBehaviour
             if (isOvertime)
             {
                 overtime = Mathf.Max(overtime - Time.deltaTime, 0f);
-                timeControl.SetBar(overtime / 10f);
+                timeControl.SetBar(overtime / StartingOvertime);
 
                 if (GameInfo.IsPlayerTurn() && overtime <= 0)
                 {
@@ -264,7 +264,7 @@ public class GameDirector : Photon.PunBehaviour
                 gameRecord.SetUserId(GameInfo.opponentUser.FirebaseUserId, GameInfo.playerUser.FirebaseUserId);
             }
 
-            gameRecord.moveHistory = string.Join(','.ToString(), moveList.ToArray());
+            gameRecord.moveHistory = string.Join(GameRecord.Separator.ToString(), moveList.ToArray());
             FirebaseSystem.UploadGameRecord(gameRecord);
         }
     }

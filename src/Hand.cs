@@ -21,9 +21,9 @@ public class Hand : MonoBehaviour {
 
     public void SetReplayDrawHistory(string history) {
         // An empty string yields one empty entry, and int.Parse throws on it.
-        string[] byes = history.Split(GameRecord.Separator);
-        foreach (string b in byes) {
-            replayDrawHistory.Enqueue((StoneType) int.Parse(b));
+        string[] stoneNumbers = history.Split(GameRecord.Separator);
+        foreach (string stoneNumber in stoneNumbers) {
+            replayDrawHistory.Enqueue((StoneType) int.Parse(stoneNumber));
         }
     }
 

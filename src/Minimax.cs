@@ -260,8 +260,7 @@ public static class Minimax {
     
     List<StoneType> stonesInHand = snapshot.isPlayerTurn ? gameSnapshot.playerStonesInHand : gameSnapshot.opponentStonesInHand;
 
-    // Board is 6 columns by 5 rows; these bounds are repeated in IsValid and the evaluators.
-    for (int x = 0; x < 6; x++) {
+    for (int x = 0; x < Board.BoardWidth; x++) {
       if (BoardAnalyzer.IsColumnFull(gameSnapshot.boardData.Values, x)) continue;
 
       GameSnapshot gs = new GameSnapshot(gameSnapshot);
@@ -366,8 +365,8 @@ public static class Minimax {
 
     IndexPair directionVector = new IndexPair(1, 0);
 
-    for (int y = 0; y < 5; y++) {
-      for (int x = 0; x < 6; x++) {
+    for (int y = 0; y < Board.BoardHeight; y++) {
+      for (int x = 0; x < Board.BoardWidth; x++) {
         byte val = BoardData.CleanseByte(slotValues[x, y]);
         if (val == 0) continue;
         
@@ -403,8 +402,8 @@ public static class Minimax {
 
     IndexPair directionVector = new IndexPair(0, 1);
 
-    for (int x = 0; x < 6; x++) {
-      for (int y = 0; y < 5; y++) {
+    for (int x = 0; x < Board.BoardWidth; x++) {
+      for (int y = 0; y < Board.BoardHeight; y++) {
         byte val = BoardData.CleanseByte(slotValues[x, y]);
         if (val == 0) continue;
         
@@ -435,20 +434,20 @@ public static class Minimax {
 
     IndexPair directionVector = new IndexPair(1, 1);
 
-    // startY -1 starts at (0,1); the rest start on row 0 at x = startY, covering the diagonals
-    // long enough to hold four.
-    for (int startY = -1; startY < 3; startY++) {
-      int startX = startY;
-      int i = 0;
-      if (startY == -1) {
-        startX = 0;
-        i = 1;
+    // startColumn -1 starts at (0,1); the rest start on row 0 at x = startColumn, covering the
+    // diagonals long enough to hold four.
+    for (int startColumn = -1; startColumn < 3; startColumn++) {
+      int x = startColumn;
+      int y = 0;
+      if (startColumn == -1) {
+        x = 0;
+        y = 1;
       }
 
-      while (IsValid(startX, i)) {
-        byte val = BoardData.CleanseByte(slotValues[startX, i]);
+      while (IsValid(x, y)) {
+        byte val = BoardData.CleanseByte(slotValues[x, y]);
         if (val > 0) {
-          IndexPair startIndex = new IndexPair(startX, i);
+          IndexPair startIndex = new IndexPair(x, y);
           IndexPair endIndex = GetLastConnection(directionVector, startIndex, val, slotValues);
           int value = startIndex.Distance(endIndex);
           if (value > 0) {
@@ -464,11 +463,11 @@ public static class Minimax {
 
             result += val > 1 ? -set : set;
           }
-          startX = endIndex.x;
-          i = endIndex.y;
+          x = endIndex.x;
+          y = endIndex.y;
         }
-        startX += directionVector.x;
-        i += directionVector.y;
+        x += directionVector.x;
+        y += directionVector.y;
       }
     }
 
@@ -481,20 +480,20 @@ public static class Minimax {
 
     IndexPair directionVector = new IndexPair(-1, 1);
 
-    // startY 6 starts at (5,1); the rest start on row 0 at x = startY, mirroring
+    // startColumn 6 starts at (5,1); the rest start on row 0 at x = startColumn, mirroring
     // EvaluateDiagonals1.
-    for (int startY = 6; startY > 2; startY--) {
-      int startX = startY;
-      int i = 0;
-      if (startY == 6) {
-        startX = 5;
-        i = 1;
+    for (int startColumn = 6; startColumn > 2; startColumn--) {
+      int x = startColumn;
+      int y = 0;
+      if (startColumn == 6) {
+        x = 5;
+        y = 1;
       }
 
-      while (IsValid(startX, i)) {
-        byte val = BoardData.CleanseByte(slotValues[startX, i]);
+      while (IsValid(x, y)) {
+        byte val = BoardData.CleanseByte(slotValues[x, y]);
         if (val > 0) {
-          IndexPair startIndex = new IndexPair(startX, i);
+          IndexPair startIndex = new IndexPair(x, y);
           IndexPair endIndex = GetLastConnection(directionVector, startIndex, val, slotValues);
           int value = startIndex.Distance(endIndex);
           if (value > 0) {
@@ -510,11 +509,11 @@ public static class Minimax {
 
             result += val > 1 ? -set : set;
           }
-          startX = endIndex.x;
-          i = endIndex.y;
+          x = endIndex.x;
+          y = endIndex.y;
         }
-        startX += directionVector.x;
-        i += directionVector.y;
+        x += directionVector.x;
+        y += directionVector.y;
       }
     }
 
@@ -532,7 +531,7 @@ public static class Minimax {
   }
 
   public static bool IsValid(int x, int y) {
-    return 0 <= x && x < 6 && 0 <= y && y < 5;
+    return 0 <= x && x < Board.BoardWidth && 0 <= y && y < Board.BoardHeight;
   }
 
   public static int GetEmptySideValueAt(IndexPair index, byte[,] values) {
@@ -554,8 +553,8 @@ public static class Minimax {
 
   public static int EvaluatePrep(byte[,] slotValues) {
     int result = 0;
-    for (int x = 0; x < 6; x++) {
-      for (int y = 0; y < 5; y++) {
+    for (int x = 0; x < Board.BoardWidth; x++) {
+      for (int y = 0; y < Board.BoardHeight; y++) {
         int evaluation = 0;
         byte val = slotValues[x, y];
         StoneType operativeStone = BoardData.ByteToStone(val);
@@ -574,7 +573,7 @@ public static class Minimax {
 
   public static int EvaluateDrill(byte[,] slotValues, int x, int y) {
     // A drill on the bottom row has nothing beneath it and scores 0.
-    if (y == 4) return 0;
+    if (y == Board.BoardHeight - 1) return 0;
     int evaluation = 0;
     bool isOpponentWhiteStone = BoardData.IsByteWhite(slotValues[x, y + 1]);
     if (isOpponentWhiteStone) evaluation--;
@@ -582,7 +581,7 @@ public static class Minimax {
 
     // Counts the unbroken same-colour run below, skipping empty cells; three black stones give
     // +30, three white ones give -30.
-    for (int yi = y + 2; yi < 5; yi++) {
+    for (int yi = y + 2; yi < Board.BoardHeight; yi++) {
       byte val = slotValues[x, yi];
       if (val == 0) continue;
       bool isWhite = BoardData.IsByteWhite(val);
@@ -591,8 +590,7 @@ public static class Minimax {
       else evaluation++;
     }
 
-    int set = (evaluation >= 0) ? GetDrillValue(evaluation) : -GetDrillValue(-evaluation);
-    return set;
+    return (evaluation >= 0) ? GetDrillValue(evaluation) : -GetDrillValue(-evaluation);
   }
 
   public static int GetDrillValue(int n) {
@@ -614,8 +612,8 @@ public static class Minimax {
 
   private static void PrintRow(byte[,] slotValues) {
     string row = string.Empty;
-    for (int x = 0; x < 6; x++) {
-      row += slotValues[x, 4];
+    for (int x = 0; x < Board.BoardWidth; x++) {
+      row += slotValues[x, Board.BoardHeight - 1];
     }
 
     Log.AI("Last row: " + row, LogType.Normal);

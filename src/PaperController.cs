@@ -40,7 +40,7 @@ public class PaperController : MonoBehaviour
         if (GameInfo.GetGameType() != GameType.replay)
         {
             events = Events.Instance;
-            events.OnPlayerStoneSelect += new Events.IntHandler(OnStoneSelect);
+            events.OnPlayerStoneSelect += OnStoneSelect;
             // Any stone move hides it; it returns at the next turn that belongs to the player.
             events.OnPlayerStoneMove += (a, b) => { Hide(); };
             events.OnTurnStart += (isPlayerOneTurn) =>
@@ -166,8 +166,7 @@ public class PaperController : MonoBehaviour
 
     private Vector3 GetActivePosition()
     {
-        var pos = targetTransform.position;
-        return pos;
+        return targetTransform.position;
     }
 
     private void Hide()

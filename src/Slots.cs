@@ -104,7 +104,7 @@ public class Slots : MonoBehaviour {
         }
     }
 
-    private void OnTurnStart(bool isPlayerRed) {
+    private void OnTurnStart(bool isRedTurn) {
         isMoveAvailable = true;
     }
 
@@ -156,20 +156,20 @@ public class Slots : MonoBehaviour {
     }
 
     private bool VerifyWinningCondition() {
-        List<IndexPair> playerIndexes = new List<IndexPair>();
-        List<IndexPair> oppponentIndexes = new List<IndexPair>();
+        List<IndexPair> redIndexes = new List<IndexPair>();
+        List<IndexPair> blueIndexes = new List<IndexPair>();
         // Refresh the buffer so the analyzer sees the board after gravity.
         MakeSlotValues(slotValues);
-        BoardResult gameResult = BoardAnalyzer.AnalyzeGameResult(slotValues, playerIndexes, oppponentIndexes);
+        BoardResult gameResult = BoardAnalyzer.AnalyzeGameResult(slotValues, redIndexes, blueIndexes);
 
         if (gameResult != BoardResult.Ongoing) {
             isGameOver = true;
 
             List<Stone> winningStones = new List<Stone>();
-            foreach (IndexPair indexPair in playerIndexes) {
+            foreach (IndexPair indexPair in redIndexes) {
                 winningStones.Add(slots[indexPair.x, indexPair.y].GetStone());
             }
-            foreach (IndexPair indexPair in oppponentIndexes) {
+            foreach (IndexPair indexPair in blueIndexes) {
                 winningStones.Add(slots[indexPair.x, indexPair.y].GetStone());
             }
             Log.GD("Game ended with " + winningStones.Count + " winning stones.", LogType.Normal);
@@ -250,8 +250,7 @@ public class Slots : MonoBehaviour {
     }
 
     public Stone CreateStoneFromSelection() {
-        Stone result = stoneLibrary.CreateStone(GetStoneTypeSelection(), stonesParent, stones3DParent);
-        return result;
+        return stoneLibrary.CreateStone(GetStoneTypeSelection(), stonesParent, stones3DParent);
     }
 
     public StoneType GetStoneTypeSelection() {

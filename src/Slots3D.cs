@@ -6,7 +6,7 @@ public class Slots3D : MonoBehaviour
     // Each row array needs to have 6 slots
     public Slot3D[] row1;
     /// <summary>
-    /// Each row must hold at least Slots.COLUMNS entries, and there must be Slots.ROWS rows, or
+    /// Each row must hold at least Slots.Columns entries, and there must be Slots.Rows rows, or
     /// Awake goes out of range.
     /// </summary>
     public Slot3D[] row2;

@@ -123,7 +123,7 @@ public class SwipeView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         isDragging = false;
     }
 
-    private void SelectElement(int index, float speed = 10f)
+    private void SelectElement(int index, float speed = SnapSpeed)
     {
         if (index < 0 || index >= contents.Count)
         {

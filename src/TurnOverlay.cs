@@ -50,7 +50,7 @@ public class TurnOverlay : MonoBehaviour
             {
                 SetAlpha(1);
             }
-            else if (animTimeCurrent < 2)
+            else if (animTimeCurrent < AnimTimeMax)
             {
                 // The lerp factor grows from 0 to 1 and starts from the current position each
                 // frame, so the slide eases out fast.
@@ -65,7 +65,7 @@ public class TurnOverlay : MonoBehaviour
         }
     }
 
-    void OnTurnStart(bool isPlayerRed)
+    void OnTurnStart(bool isRedTurn)
     {
         animTimeCurrent = 0;
         // Snaps back to the start so every banner slides from the same place.

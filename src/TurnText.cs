@@ -22,9 +22,9 @@ public class TurnText : MonoBehaviour
     void OnTurnChange(bool isRedTurn)
     {
         // Whose turn it is comes from GameInfo, not from the event argument.
-        bool isPlayerRed = GameInfo.IsPlayerTurn();
-        textComp.text = isPlayerRed ? "YOUR TURN" : "ENEMY TURN";
-        textComp.color = isPlayerRed ? Color.white : Color.grey;
+        bool isPlayerTurn = GameInfo.IsPlayerTurn();
+        textComp.text = isPlayerTurn ? "YOUR TURN" : "ENEMY TURN";
+        textComp.color = isPlayerTurn ? Color.white : Color.grey;
     }
 
     void OnGameOver(GameOverResult result)

@@ -34,13 +34,13 @@ public class View : MonoBehaviour
             return;
         }
 
-        Vector3 delta = Vector3.zero;
+        Vector3 position = Vector3.zero;
         if (currentAnimation == AnimationType.EaseIn)
         {
             translationProgress = Mathf.Min(translationProgress + translationSpeed * Util.DeltaTimeCapped, 1);
             // Progress is squared for a slow start, so at progress 0.5 the view is only 25% of the
             // way there.
-            delta = Vector3.Lerp(translationStart, translationEnd, Mathf.Pow(translationProgress, 2));
+            position = Vector3.Lerp(translationStart, translationEnd, Mathf.Pow(translationProgress, 2));
         }
         else if (currentAnimation == AnimationType.EaseOut)
         {
@@ -48,13 +48,13 @@ public class View : MonoBehaviour
             // end; the last hundredth goes at a steady pace, so progress reaches 1.
             float diff = 1 - translationProgress;
             translationProgress = Mathf.Min(translationProgress + Mathf.Max(diff, 0.01f) * translationSpeed * Util.DeltaTimeCapped, 1);
-            delta = Vector3.Lerp(translationStart, translationEnd, translationProgress);
+            position = Vector3.Lerp(translationStart, translationEnd, translationProgress);
         }
         // A sideways arc that is zero at both ends and peaks at the midpoint, where sin(π/2) = 1.
         float midTermDeviation = Mathf.Sin(translationProgress * Mathf.PI) * translationDeviation;
         // Position is overwritten every frame while animating, so other position changes are lost
         // until the animation ends.
-        rectTransform.position = delta + new Vector3(midTermDeviation, 0, 0);
+        rectTransform.position = position + new Vector3(midTermDeviation, 0, 0);
     }
 
     public void TranslateTo(Vector3 target, float speed = 1, float deviation = 0, AnimationType animationType = AnimationType.EaseIn)
